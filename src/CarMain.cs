@@ -98,6 +98,7 @@ public class CarMain : MonoBehaviour
 		if(!myController.isAI)
 		{
 			Instance = this;
+			sendToCamera();
 		}
 		else
 			DestroyImmediate(this);

@@ -229,10 +229,9 @@ public void externalNotify(bool state,mobileHUD_handler originalSender=null){
 		{
 		changeState (state);
 		if(double_notify!=null){
-			// This passes this, not double_notify, so the partner is never told. Only the guard in
-			// externalNotify runs, and it calls OnPress on this same button again. It recurses
-			// with no end, so a set double_notify overflows the stack.
-			externalNotify(state,this);
+			// The partner presses too; passing this as the sender keeps its guard from pressing
+			// this button back.
+			double_notify.externalNotify(state,this);
 		}
 		}
 	
