@@ -53,6 +53,7 @@ public static class Program
 		frames(0.5f);
 		Console.WriteLine("btn_yes: in garage " + GameManager.playerInGarage + ", graphics check open " + s.detect.gameObject.activeSelf);
 
+		// The garage screen isn't in this code: the player picks a level here.
 		GameManager.levelWasSelected = true;
 		GameManager.playerInGarage = false;
 		GameManager.playerInGame = true;

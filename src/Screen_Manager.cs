@@ -6,11 +6,10 @@ public class Screen_Manager
 	public static Screen_Manager Instance = new Screen_Manager();
 	public static bool currentlyStunt;
 
-	public void GotoGarage(bool preloadAdvert = true)
+	/// <summary>The flag changes nothing here: the garage is the same from every screen.</summary>
+	public void GotoGarage(bool fromMenu = true)
 	{
 		GameManager.playerInGarage = true;
 		GameManager.playerInGame = false;
-		if (preloadAdvert)
-			AdHandler.doPreload();
 	}
 }

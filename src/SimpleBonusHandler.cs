@@ -17,10 +17,10 @@ public class SimpleBonusHandler : MonoBehaviour
 		Instance = this;
 	}
 
-	/// <summary>Flips and rolls count one a call; the others show the amount given, or add it with accumulate.</summary>
-	public void registerStunt(int type, float amount, bool accumulate)
+	/// <summary>Flips and rolls count one a call; the others show the amount given. No caller sets the flag.</summary>
+	public void registerStunt(int type, float amount, bool flag)
 	{
-		if (type == 2 || accumulate)
+		if (type == 2)
 			runningStunts[type] += amount;
 		else
 			runningStunts[type] = amount;

@@ -229,8 +229,7 @@ public void externalNotify(bool state,mobileHUD_handler originalSender=null){
 		{
 		changeState (state);
 		if(double_notify!=null){
-			// The partner presses too; passing this as the sender keeps its guard from pressing
-			// this button back.
+			// Presses the partner too, with this button as the sender.
 			double_notify.externalNotify(state,this);
 		}
 		}

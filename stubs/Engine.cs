@@ -24,7 +24,6 @@ namespace UnityEngine
 			Time.frameTime += deltaTime;
 			Time.time = Time.frameTime;
 			Time.deltaTime = Time.unscaledDeltaTime = deltaTime;
-			Time.frameCount++;
 			foreach (MonoBehaviour b in behaviours())
 				if (live(b)) start(b);
 
@@ -72,7 +71,6 @@ namespace UnityEngine
 			coroutines.Clear();
 			fixedPending = 0f;
 			Time.frameTime = Time.time = Time.fixedTime = 0f;
-			Time.frameCount = 0;
 			Input.clear();
 		}
 

@@ -5,8 +5,6 @@ namespace UnityEngine.AI
 	public struct NavMeshHit
 	{
 		public Vector3 position;
-		public float distance;
-		public bool hit;
 	}
 
 	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
@@ -27,7 +25,7 @@ namespace UnityEngine.AI
 			hit = new NavMeshHit();
 			if (Mathf.Abs(sourcePosition.y) > maxDistance)
 				return false;
-			hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z), distance = Mathf.Abs(sourcePosition.y), hit = true };
+			hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z) };
 			return true;
 		}
 	}

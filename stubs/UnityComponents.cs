@@ -37,10 +37,9 @@ namespace UnityEngine
 		public Collision(Collider collider) { this.collider = collider; }
 		public Collider collider { get; }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
-	public enum LightShadows { None, Hard, Soft }
+	public enum LightShadows { None, Hard }
 
 	public class Light : Behaviour
 	{

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static int frameCount { get; internal set; }
 	}
 
 	/// <summary>Holds what the host set for this frame; a key is down or up for the one frame it changed.</summary>

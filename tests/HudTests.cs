@@ -165,5 +165,9 @@ public class HudTests : GameTest
 		s.controller.body.velocity = new Vector3(0, 0, 10);
 		press(B.forward, true);
 		Assert.True(car.isBackwardDown);
+
+		s.hud[B.forward].double_notify = s.hud[B.camera];
+		press(B.forward, true);
+		Assert.True(CameraSwitch.Instance.dashView);
 	}
 }

@@ -139,16 +139,22 @@ public class MenuTests : GameTest
 		Assert.Equal(s.debugShader, s.roadMaterial.shader);
 	}
 
-	[Fact]
-	public void OptionButtonsSetSaveAndApplyTheirValues()
+	/// <summary>After the graphics check, picks these options in the settings.</summary>
+	void chooseTouchLowDetailNoShake(int sensitivity)
 	{
 		frames(100, 1f / 60f);
 		Moo_Settings.show();
 		frames(10);
 		click(option<SetAccelerometer>(o => !o.setAccelerometer));
 		click(option<SetDetail>(o => o.detailLevel == 1));
-		click(option<SetSensitivity>(o => o.mySensitivity == 2));
+		click(option<SetSensitivity>(o => o.mySensitivity == sensitivity));
 		click(option<SetShake>(o => !o.setShake));
+	}
+
+	[Fact]
+	public void OptionButtonsSetSaveAndApplyTheirValues()
+	{
+		chooseTouchLowDetailNoShake(2);
 		assertOneCurrentPerGroup();
 		Assert.False(CarMain.accelerometerControls);
 		Assert.False(s.detailObject.gameObject.activeSelf);
@@ -160,19 +166,13 @@ public class MenuTests : GameTest
 		click(option<SetQuality>(o => o.qualityLevel == 2));
 		assertOneCurrentPerGroup();
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
-		Assert.Equal(option<SetQuality>(o => o.qualityLevel == 2).GetComponent<UIWidget>().alpha, 1f);
+		Assert.Equal(1f, option<SetQuality>(o => o.qualityLevel == 2).GetComponent<UIWidget>().alpha);
 	}
 
 	[Fact]
 	public void SavedOptionsAreReadBackByAFreshStart()
 	{
-		frames(100, 1f / 60f);
-		Moo_Settings.show();
-		frames(10);
-		click(option<SetAccelerometer>(o => !o.setAccelerometer));
-		click(option<SetDetail>(o => o.detailLevel == 1));
-		click(option<SetSensitivity>(o => o.mySensitivity == 3));
-		click(option<SetShake>(o => !o.setShake));
+		chooseTouchLowDetailNoShake(3);
 
 		Engine.Restart();
 		CarMain.accelerometerControls = CamSmoothFollow.shakeEnabled = true;
