@@ -8,9 +8,11 @@ public class BikeControl : MonoBehaviour
 	public bool forwardButton, backwardButton, leftButton, rightButton, handbrakeButton;
 	public bool lastKeyWasJoypad;
 
-	void Awake()
+	// Only the human bike becomes Instance; an AI bike keeps this component for AIHandler.
+	void Start()
 	{
-		Instance = this;
+		if(!GetComponent<Motorcycle_Controller>().isAI)
+			Instance = this;
 	}
 
 	public void setKey(string key, bool state, bool inLastJoypad = false)

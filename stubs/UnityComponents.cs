@@ -89,8 +89,10 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public float delay { get; private set; }
 		public void Play() { PlayDelayed(0f); }
-		public void PlayDelayed(float seconds) { isPlaying = true; delay = seconds; }
+		/// <summary>A disabled source does not play, and stops when disabled.</summary>
+		public void PlayDelayed(float seconds) { isPlaying = enabled; delay = seconds; }
 		public void Stop() { isPlaying = false; }
+		void OnDisable() { Stop(); }
 	}
 
 	public class LensFlare : Behaviour

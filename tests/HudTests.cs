@@ -15,7 +15,8 @@ public class HudTests : GameTest
 	[Fact]
 	public void DrivingButtonsSetAndReleaseTheKeys()
 	{
-		BikeControl bike = new GameObject("bike").AddComponent<BikeControl>();
+		BikeControl bike = s.car.AddComponent<BikeControl>();
+		frames(1);
 		foreach (B kind in new[] { B.forward, B.backward, B.left, B.right, B.handbrake })
 			press(kind, true);
 		Assert.True(car.isForwardDown && car.isBackwardDown && car.isLeftDown && car.isRightDown && car.isHandbrakedown);
@@ -27,6 +28,17 @@ public class HudTests : GameTest
 
 		press(B.nos, true);
 		Assert.True(s.controller.boosting);
+	}
+
+	[Fact]
+	public void HudKeysGoToThePlayersBikeAndNotAnAIBikeBuiltAfterIt()
+	{
+		BikeControl bike = s.car.AddComponent<BikeControl>();
+		s.ai.bikeScript = s.aiCar.AddComponent<BikeControl>();
+		frames(1);
+		press(B.forward, true);
+		Assert.True(bike.forwardButton);
+		Assert.False(s.ai.bikeScript.forwardButton);
 	}
 
 	[Fact]

@@ -49,11 +49,11 @@ public class SirenAxleTests : GameTest
 		Assert.Equal("00", lit(p));
 
 		p.ToggleSirens();
-		Assert.False(p.moop_enabled || p.Sirens.Any(l => l.enabled) || p.sirenAudio.enabled);
+		Assert.False(p.moop_enabled || p.Sirens.Any(l => l.enabled) || p.sirenAudio.enabled || p.sirenAudio.isPlaying);
 		frames(2, 0.1f);
 		Assert.Equal("00", lit(p));
 		policeSirens.enableIfNotEnabledLol();
-		Assert.True(p.moop_enabled && p.Sirens.All(l => l.enabled) && p.sirenAudio.enabled);
+		Assert.True(p.moop_enabled && p.Sirens.All(l => l.enabled) && p.sirenAudio.enabled && p.sirenAudio.isPlaying);
 	}
 
 	[Fact]
