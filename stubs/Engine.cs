@@ -120,7 +120,7 @@ namespace UnityEngine
 		internal static void disable(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray())
-				if (c is MonoBehaviour mb && mb.enabled && !c.destroyed) send(mb, "OnDisable");
+				if (c is Behaviour b && b.enabled && !c.destroyed) send(b, "OnDisable");
 			foreach (Transform child in go.transform)
 				if (child.gameObject.activeSelf) disable(child.gameObject);
 		}
