@@ -53,6 +53,7 @@ public void doSub(){
     public void DisableGPS()
     {
         GPSTrail.enabled = false;
+        enabled = false;
         NavAgent.Stop();
         IsNavAgentPaused = true;
     }

@@ -591,7 +591,7 @@ public class AIHandler : MonoBehaviour
             {
                 Vector3 projectedLocation = _transform.InverseTransformPoint(pt);
                 if ((Mathf.Abs(projectedLocation.x) < 5.0f &&
-                     Mathf.Abs(projectedLocation.z) < 5.0f) &&
+                     Mathf.Abs(projectedLocation.y) < 5.0f) &&
                     projectedLocation.z > 3.0f && projectedLocation.z < 20.0f)
                 {
                     playerInLine = true;

@@ -392,6 +392,7 @@ public class CarMain : MonoBehaviour
 					if(timeSinceWooHoo > 8.0f)
 					{
 						lastWooHooTime = Time.time;
+						MissionManager.notifyBigJump();
 					}
 				}
 			}

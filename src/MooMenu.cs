@@ -189,7 +189,7 @@ public class MooMenu : MonoBehaviour {
 	{
 		clearTweenie();
 
- 		// With animation off, no tween runs and the scale set by the caller stays as it is.
+ 		// With animation off, no tween runs and the scale jumps to its end value.
  		if (doAnimation)
 		{
 			lastTweenie = Tweenie.makeTweenie();
@@ -197,6 +197,7 @@ public class MooMenu : MonoBehaviour {
 		}
 		else
 		{
+			scaleCallback(end);
 		}
 	}
 

@@ -267,9 +267,10 @@ public class Moo_Detect : MooMenu {
 				}
 			}
 
-			// Unlike the other tiers, this loop does not check for a null sourceMaterial.
 			foreach (Moo_Detect.MattSwitch switcher in self.materialSwitches)
 			{
+				if (switcher.sourceMaterial != null)
+				{
 				switcher.sourceMaterial.shader = switcher.goodShader;
 				switcher.sourceMaterial.renderQueue = switcher.renderQ;
 				foreach (Material addi in switcher.additionalMaterials)
@@ -277,6 +278,7 @@ public class Moo_Detect : MooMenu {
 						addi.shader = switcher.goodShader;
 						addi.renderQueue = switcher.renderQ;
 					}
+				}
 			}
 		}
 		
@@ -381,7 +383,7 @@ public class Moo_Detect : MooMenu {
 	
 	public void destroySubs()
 	{
-		for (int i = transform.childCount-1; i>0;i--)
+		for (int i = transform.childCount-1; i>=0;i--)
 		{
 			UnityEngine.Object.DestroyImmediate(transform.GetChild(0).gameObject);
 		}

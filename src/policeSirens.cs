@@ -134,9 +134,9 @@ void SirenCounterReset(bool init){
 public void ToggleSirens(){
 moop_enabled=!moop_enabled;
 setLightState(moop_enabled);
-// Throws if sirenAudio is unassigned, unlike Start, which checks it for null.
+if(sirenAudio!=null){
 sirenAudio.enabled=moop_enabled;
-if (moop_enabled){sirenAudio.Play();}
+if (moop_enabled){sirenAudio.Play();}}
 }
 
 void setLightState(bool state){

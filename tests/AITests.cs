@@ -188,6 +188,9 @@ public class AITests : GameTest
 		Assert.False(s.trail.enabled);
 		Assert.True(s.ai.NavAgent.isStopped);
 		Assert.Equal(3f, s.trail.startWidth);
+		s.gps.DrawLines = false;
+		frames(1);
+		Assert.True(s.ai.NavAgent.isStopped);
 	}
 
 	[Fact]

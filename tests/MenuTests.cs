@@ -80,6 +80,15 @@ public class MenuTests : GameTest
 		s.settings.popDown();
 		frames(1);
 		Assert.False(s.settings.gameObject.activeSelf);
+
+		s.settings.disableAnimation = false;
+		MooMenu.doAnimation = false;
+		Moo_Settings.show();
+		frames(1);
+		Assert.Equal(MooMenu.stateType.state_up, s.settings.state);
+		s.settings.popDown();
+		frames(1);
+		Assert.False(s.settings.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -117,6 +126,8 @@ public class MenuTests : GameTest
 	[InlineData(0.05f, 2)]
 	public void GraphicsCheckTierFollowsFrameTimes(float deltaTime, int tier)
 	{
+		s.detect.materialSwitches = new[] { new Moo_Detect.MattSwitch { additionalMaterials = new Material[0] }, s.detect.materialSwitches[0] };
+		s.roadMaterial.shader = s.cheapShader;
 		frames(100, deltaTime);
 		Assert.Equal(tier, Moo_Detect.qualityLevel);
 		Assert.Equal(tier, PlayerPrefs.GetInt("quality", -1));

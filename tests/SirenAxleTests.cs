@@ -54,6 +54,9 @@ public class SirenAxleTests : GameTest
 		Assert.Equal("00", lit(p));
 		policeSirens.enableIfNotEnabledLol();
 		Assert.True(p.moop_enabled && p.Sirens.All(l => l.enabled) && p.sirenAudio.enabled && p.sirenAudio.isPlaying);
+		p.sirenAudio = null;
+		p.ToggleSirens();
+		Assert.False(p.moop_enabled || p.Sirens.Any(l => l.enabled));
 	}
 
 	[Fact]
