@@ -423,7 +423,7 @@ public class AIHandler : MonoBehaviour
 		// Squared distance moved per step, divided by the step length. It is not a true speed, but
 		// it grows with speed, and the braking below uses it as a scale.
 		float relativeVelocity = (lastPosition - _transform.position).sqrMagnitude / Time.fixedDeltaTime;
-        float xComponent = base.transform.InverseTransformVector(_body.velocity).z;
+        float xComponent = transform.InverseTransformVector(_body.velocity).z;
         // _reverseTime is -1 when idle and counts down toward -1 while reversing, so any value
         // above -1 means reversing.
         isReversing = _reverseTime > -1;
@@ -439,12 +439,11 @@ public class AIHandler : MonoBehaviour
         point1 = StoredDestination;
         point2 = AfterDestination;
 
-        uint layerMask = unchecked((uint)-1);
         if (simpleWaypointFollower)
             onMesh = true;
         else
         { 
-            onMesh = UnityEngine.AI.NavMesh.SamplePosition(_transform.position, out sampledHitPosition, 1.0f, (int)layerMask);
+            onMesh = UnityEngine.AI.NavMesh.SamplePosition(_transform.position, out sampledHitPosition, 1.0f, UnityEngine.AI.NavMesh.AllAreas);
             // A sample at the exact world origin is treated as a miss, so a rider sitting on a
             // navmesh point at the origin reads as off the mesh.
             if (sampledHitPosition.position == new Vector3(0, 0, 0))
@@ -703,7 +702,7 @@ public class AIHandler : MonoBehaviour
 					// 0.5, condHack is 5, so it is fully on every fifth step and off otherwise.
 					condHack = Mathf.FloorToInt(dotAngleBetweenWaypoints*10);
 					if (condHack > 0)
-						distanceToNextPointHandbrake = 1 * (((foorFramesCounter % condHack) == 0)?1:0);
+						distanceToNextPointHandbrake = ((foorFramesCounter % condHack) == 0)?1:0;
 				}
 			}
 
@@ -759,7 +758,7 @@ public class AIHandler : MonoBehaviour
 		if (!IsVehicleDestroyed)
 		{
 			if (!simpleWaypointFollower)
-				WantedSpeed = 1.0f * NavAgent.speed;
+				WantedSpeed = NavAgent.speed;
 			else
 				WantedSpeed = 1.0f;
 
