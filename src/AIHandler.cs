@@ -395,7 +395,7 @@ public class AIHandler : MonoBehaviour
 
 	void FixedUpdate()
     {
-        foorFramesCounter++;
+        fixedFramesCounter++;
 		if (Motorcycle_Controller.playerCar == null)
 			return;
 
@@ -490,7 +490,7 @@ public class AIHandler : MonoBehaviour
 			if (_lastUpdateReason == reasonType.nearCorner)
                 currentWaypoint++;
         }
-        else if (onMesh && !isReversing && doUpdates && aggressiveDriving && foorFramesCounter % 10 == 0)
+        else if (onMesh && !isReversing && doUpdates && aggressiveDriving && fixedFramesCounter % 10 == 0)
         {
             forceRepath(reasonType.timedRepath);
         }
@@ -702,7 +702,7 @@ public class AIHandler : MonoBehaviour
 					// 0.5, condHack is 5, so it is fully on every fifth step and off otherwise.
 					condHack = Mathf.FloorToInt(dotAngleBetweenWaypoints*10);
 					if (condHack > 0)
-						distanceToNextPointHandbrake = ((foorFramesCounter % condHack) == 0)?1:0;
+						distanceToNextPointHandbrake = ((fixedFramesCounter % condHack) == 0)?1:0;
 				}
 			}
 
@@ -888,7 +888,7 @@ public class AIHandler : MonoBehaviour
         return fixAngle(direction) / 360.0f;
     }
 
-    int foorFramesCounter = 0;
+    int fixedFramesCounter = 0;
 	float steeringMultiplier = 14.0f;
 
 	// debug stuff
