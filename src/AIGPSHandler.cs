@@ -73,11 +73,8 @@ public void doSub(){
         if (DrawLines && MinimapManager.Instance != null)
         {
             // Line width follows the minimap zoom, so the trail keeps the same size on screen.
-            float StartWidth = (1 * MinimapManager.Instance.ZoomLevel);
-            float EndWidth = (1 * MinimapManager.Instance.ZoomLevel);
-
-            GPSTrail.startWidth = StartWidth;
-            GPSTrail.endWidth = EndWidth;
+            GPSTrail.startWidth = MinimapManager.Instance.ZoomLevel;
+            GPSTrail.endWidth = MinimapManager.Instance.ZoomLevel;
         }
 
         // NeedsUpdatingPerFrame is never cleared, so this early return doesn't happen, and the

@@ -181,9 +181,7 @@ public class CarMain : MonoBehaviour
 		if(distance > 40.0f)
 			distance = 0.0f;
 
-		float myDistance = CheevieManager.stat_distance;
-		myDistance += distance;
-		CheevieManager.stat_distance = myDistance;
+		CheevieManager.stat_distance += distance;
 
 		// The crash flag is consumed here and affects this step only.
 		bool hasCrashed = mobileHUD_handler.pendingRestore;

@@ -59,7 +59,7 @@ public class Moo_Detect : MooMenu {
 		}
 		// The slider fills over 60 frames, but the measurement ends at frame 38, so it stops at
 		// about 0.63.
-		float percent = (float)framesCounted / 60f;
+		float percent = framesCounted / 60f;
 		
 		mySlider.value = percent;
 		if (GameManager.rapidTesting)

@@ -178,9 +178,8 @@ if (Motorcycle_Controller.playerCar){Motorcycle_Controller.playerCar.useNos(fals
 		case (hudButtons.healthbar):
 			if (Motorcycle_Controller.playerCar != null)
 			{
-				// Dividing by 1f only turns the value into a float. UIProgressBar takes values
-				// from 0 to 1.
-				GetComponent<UIProgressBar>().value = Motorcycle_Controller.playerCar.carHealth / 1f;
+				// UIProgressBar takes values from 0 to 1.
+				GetComponent<UIProgressBar>().value = Motorcycle_Controller.playerCar.carHealth;
 				
 			}
 
